@@ -1,0 +1,62 @@
+using System.Text;
+using System.IO;
+
+namespace IG.MultiplayerCommands
+{
+    public class CmdPVPPlayerWinsDesc : FenteFen.CmdDesc
+    {
+        #region properties
+        public int PlayerId
+        {
+            get;
+            set;
+        }
+
+        public int Wins
+        {
+            get;
+            set;
+        }
+        #endregion
+
+
+        #region default_ctr_and_ctr
+        public CmdPVPPlayerWinsDesc()
+		{
+		}
+        #endregion
+
+        #region methods
+        #region read_write_methods
+        public override void WriteTo(BinaryWriter writer)
+        {
+            base.WriteTo(writer);
+
+            writer.Write(PlayerId);
+            writer.Write(Wins);
+
+            return;
+        }
+
+        public override void ReadFrom(BinaryReader reader)
+        {
+            base.ReadFrom(reader);
+
+            PlayerId = reader.ReadInt32();
+            Wins = reader.ReadInt32();
+
+            return;
+        }
+        #endregion
+
+        #region conversion_methods
+        public override StringBuilder ToString(StringBuilder sb)
+        {
+            sb.Append("Player ID = ").AppendLine(PlayerId.ToString());
+            sb.Append("Wins count = ").AppendLine(Wins.ToString());
+            return sb;
+        }
+        #endregion
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace IG.MultiplayerCommands
+{
+    public class CmdWantActivateBoosterDesc : CmdBoosterDesc
+    {
+        public CmdWantActivateBoosterDesc()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using FenteFen;
+
+namespace SM_MasterServerCommands {
+	public class CmdRequestGameListDesc : CmdMasterServerDesc {
+
+		//constructor #####################################################
+		public CmdRequestGameListDesc() {}
+
+	} // CmdRequestGameListDesc
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace FenteFen
+{
+    public class EncryptionUtils
+    {
+        public static byte[] GetRandomBytes(int length, bool addByte)
+        {
+            if (addByte && length > 255) throw new ArgumentException("Length must be 1 byte <256");
+            var res = new byte[length + (addByte ? 1 : 0)];
+            if (addByte) res[0] = (byte)length;
+            return res;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * StartHost raises NetworkConnectionError through HostErrorExeption when hosting fails.
+ */
+namespace FenteFen
+{
+    public enum HostError
+    {
+        NetworkConnectionError,
+    }
+}

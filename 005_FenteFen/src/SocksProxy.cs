@@ -1,0 +1,25 @@
+using System.Net;
+using System.Net.Sockets;
+using SM_Core;
+
+#if SOCKET_NETWORK_DEBUG
+#endif
+
+namespace FenteFen
+{
+    public struct SocksProxy
+    {
+        public IPAddress host;
+        public ushort port;
+        public string username;
+        public string password;
+
+        public SocksProxy(string hostname, ushort port, string username, string password)
+        {
+            this.port = port;
+            this.username = username;
+            this.password = password;
+            host = Dns.GetHostEntry(hostname).AddressList[0];
+        }
+    }
+}
