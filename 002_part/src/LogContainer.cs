@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
+using Debug = UnityEngine.Debug;
+
 public class LogContainer {
 	public static Action<Item> EventItemAdded;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Chocolate_Truffle.SimpleJson;
 using UnityEngine;
 
 public class SamsungInAppItem

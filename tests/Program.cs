@@ -1,0 +1,33 @@
+/*
+ * Entry of the test assembly when a test starts it as a child process, for what ends the process
+ * (a crash report). Under the test runner, Main is not used.
+ */
+using System;
+using UnityEngine;
+
+namespace Tests
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			if (args.Length == 2 && args[0] == "crash")
+			{
+				Application.persistentDataPath = args[1];
+				CrashReporter.InitInstance();
+				new GameObject("Thrower").AddComponent<Thrower>();
+				EngineHost.RunFrame();
+				return 0;
+			}
+			return 2;
+		}
+
+		private class Thrower : MonoBehaviour
+		{
+			private void Update()
+			{
+				throw new InvalidOperationException("boom in Update");
+			}
+		}
+	}
+}
