@@ -1,7 +1,8 @@
 /*
  * The host's part of a scene: creates the singletons the game starts and a small debug menu, runs
  * frames, holds Alt+D, clicks a button, prints what the menu draws, a translation and a storage
- * round trip, then clicks Exit and ends when Application.Quit is called.
+ * round trip, a licence check and a purchase, then clicks Exit and ends when Application.Quit is
+ * called.
  */
 using System;
 using UnityEngine;
@@ -50,6 +51,13 @@ namespace Examples
 			loaded.Load();
 			Console.WriteLine("Storage round trip: player=" + loaded.GetString("player") + ", level=" + loaded.GetInt("level"));
 			loaded.Clear();
+
+			new GameObject("Licence").AddComponent<SM_ZirconiaManager>();
+			SM_ZirconiaManager.OnLicenseCheckedEvent = valid => Console.WriteLine("Licence check: " + (valid ? "licensed" : "refused (" + SM_ZirconiaBinding.GetError() + ")"));
+			SM_ZirconiaBinding.CheckLicense();
+			ChinaTelecomRealManager.Instance.PurchaseProduct(600, "gold_pack", "order-1",
+				(paid, productId, serialNo) => Console.WriteLine("Purchase of " + productId + ": " + (paid ? "paid" : "unpaid")));
+			EngineHost.RunFrame();
 
 			EngineHost.Click("Exit");
 			while (!EngineHost.QuitRequested)

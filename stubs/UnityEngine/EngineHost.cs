@@ -1,9 +1,11 @@
 /*
- * The host's side of the engine stand-in: what Unity's player loop and input do. RunFrame sends
- * FixedUpdate, Update, LateUpdate and OnGUI to every live MonoBehaviour; SetKey and Click feed the
- * keys held and the buttons clicked; Drawn lists what the last OnGUI drew; QuitRequested tells the
- * host's loop that Application.Quit was called.
+ * The host's side of the engine stand-in: what Unity's player loop and input do. RunFrame delivers
+ * the messages posted from Java, then sends FixedUpdate, Update, LateUpdate and OnGUI to every live
+ * MonoBehaviour; SetKey and Click feed the keys held and the buttons clicked; Drawn lists what the
+ * last OnGUI drew; QuitRequested tells the host's loop that Application.Quit was called.
  */
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,6 +16,7 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> sm_keysHeld = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> sm_keysDown = new HashSet<KeyCode>();
 		private static readonly HashSet<string> sm_clicks = new HashSet<string>();
+		private static readonly ConcurrentQueue<Action> sm_messages = new ConcurrentQueue<Action>();
 
 		public static bool QuitRequested { get; internal set; }
 
@@ -39,6 +42,11 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			Action posted;
+			while (sm_messages.TryDequeue(out posted))
+			{
+				posted();
+			}
 			foreach (string message in new[] { "FixedUpdate", "Update", "LateUpdate" })
 			{
 				Send(message);
@@ -47,6 +55,12 @@ namespace UnityEngine
 			Send("OnGUI");
 			sm_keysDown.Clear();
 			sm_clicks.Clear();
+		}
+
+		/// <summary>Runs on the next frame, as messages from Java reach the engine.</summary>
+		internal static void Post(Action message)
+		{
+			sm_messages.Enqueue(message);
 		}
 
 		internal static bool DrawButton(string text)
