@@ -15,8 +15,11 @@ namespace Examples
 				case "engine":
 					EngineExample.Run();
 					return 0;
+				case "network":
+					NetworkExample.Run();
+					return 0;
 				default:
-					Console.WriteLine("usage: dotnet run --project examples -- engine");
+					Console.WriteLine("usage: dotnet run --project examples -- engine|network");
 					return 1;
 			}
 		}

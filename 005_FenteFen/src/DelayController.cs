@@ -6,8 +6,6 @@ namespace FenteFen
     using System.Collections.Generic;
     using System.Threading;
 
-    using SM_Core.Helpers;
-    using SM_Core.Utils;
     using SM_Core;
 
     public class DelayController

@@ -9,6 +9,7 @@ namespace FenteFen
             if (addByte && length > 255) throw new ArgumentException("Length must be 1 byte <256");
             var res = new byte[length + (addByte ? 1 : 0)];
             if (addByte) res[0] = (byte)length;
+            System.Security.Cryptography.RandomNumberGenerator.Fill(new Span<byte>(res, addByte ? 1 : 0, length));
             return res;
         }
     }

@@ -632,7 +632,7 @@ namespace FenteFen
             {
                 if (from == null)
                 {
-                    SM_Core.Assert.Test(ServerId == LocalId, "ServerId and LocalId: " + ServerId + " != " + LocalId);
+                    Assert.Test(ServerId == LocalId, "ServerId and LocalId: " + ServerId + " != " + LocalId);
                     remoteId = LocalId;
                 }
                 else
