@@ -1,11 +1,12 @@
 /*
- * Hosts on a free loopback port, connects a client, sends a command each way, prints what each
- * side's handler received and the client's ping, then disconnects.
+ * Hosts on a free loopback port, connects a client, sends a command each way and one of the game's
+ * commands, prints what each side's handler received and the client's ping, then disconnects.
  */
 using System;
 using System.Diagnostics;
 using System.Threading;
 using FenteFen;
+using IG.MultiplayerCommands;
 
 namespace Examples
 {
@@ -15,6 +16,15 @@ namespace Examples
 		{
 			Console.WriteLine((m_desc.From == 1 ? "Client" : "Server") + " handler received " + m_desc.Name() + " from " + m_desc.From
 				+ ": host time " + m_desc.HostTime + ", client time " + m_desc.ClientTime);
+			NetworkExample.Handled++;
+		}
+	}
+
+	public class CmdPVPPlayerScore : CmdHandler<CmdPVPPlayerScoreDesc>
+	{
+		public override void Execute()
+		{
+			Console.WriteLine("Client handler received game command " + m_desc.Name() + ": player " + m_desc.PlayerId + " scored " + m_desc.Score);
 			NetworkExample.Handled++;
 		}
 	}
@@ -31,6 +41,7 @@ namespace Examples
 
 		public static void Run()
 		{
+			CmdDesc.LoadDescs(new MultiplayerCommands());
 			CmdDesc.LoadHandlers(typeof(NetworkExample).Assembly);
 			var server = new SocketNetworkConnection(new ExampleAdapter());
 			var client = new SocketNetworkConnection(new ExampleAdapter());
@@ -54,7 +65,11 @@ namespace Examples
 			toClient.HostTime = 2.5f;
 			toClient.ClientTime = 0f;
 			server.SendAllClients(toClient);
-			Pump(() => Handled == 2 && pinged, server, client);
+			var score = CmdDesc.Get<CmdPVPPlayerScoreDesc>();
+			score.PlayerId = 2;
+			score.Score = 150;
+			server.SendAllClients(score);
+			Pump(() => Handled == 3 && pinged, server, client);
 			Console.WriteLine("Client ping: " + client.Ping + " ms");
 
 			client.Disconnect();

@@ -10,6 +10,7 @@ namespace IG.MultiplayerCommands
             : base(10000)
 		{
             CmdDesc.Version = 2;
+            HostInfo.HostInfoType = typeof(IGHostInfo);
 		}
 	}
 }

@@ -1,0 +1,7 @@
+namespace IG.MultiplayerCommands
+{
+    public enum CharacterPart : byte
+    {
+        None
+    }
+}

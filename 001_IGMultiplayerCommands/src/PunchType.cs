@@ -1,0 +1,7 @@
+namespace IG.MultiplayerCommands
+{
+    public enum PunchType : byte
+    {
+        Undefined
+    }
+}
