@@ -18,8 +18,10 @@ namespace Examples
 				case "network":
 					NetworkExample.Run();
 					return 0;
+				case "master":
+					return MasterExample.Run(args.Length > 1 ? int.Parse(args[1]) : 25001);
 				default:
-					Console.WriteLine("usage: dotnet run --project examples -- engine|network");
+					Console.WriteLine("usage: dotnet run --project examples -- engine|network|master [port]");
 					return 1;
 			}
 		}

@@ -348,6 +348,7 @@ namespace SM_MasterServer
 						descFindGame.GameType = Adapter.GetCurrentGameType();
 						descFindGame.HostCount = pingData.Count;
 						descFindGame.Hosts.Clear();
+						descFindGame.PingTime.Clear();
                         foreach (var p in pingData)
 						{
 							descFindGame.Hosts.Add(p.Key);
