@@ -177,6 +177,7 @@ namespace Tests.FenteFen
 			var client = TestNet.Join(server);
 			bool lost = false;
 			client.EventDisconnectedFromServer += () => lost = true;
+			Assert.True(TestNet.Pump(() => server.NetworkTraffic.GetTraffic(typeof(CmdPingDesc)).m_receivedCount == 1, server));
 			server.Tick(0.4f);
 			server.Tick(0.4f);
 			Assert.True(TestNet.Pump(() => lost, server, client));

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -33,7 +32,7 @@ namespace Tests.MasterServer
 			public int GetCurrentGameType() { return GameType; }
 		}
 
-		private readonly ConcurrentQueue<string> m_events = new ConcurrentQueue<string>();
+		private readonly List<string> m_events = new List<string>();
 		private readonly Adapter m_adapter = new Adapter();
 		private readonly int m_port = NetUtils.GetFreePort();
 		private StandIn m_server;
@@ -46,17 +45,27 @@ namespace Tests.MasterServer
 			MasterServerClient.Port = m_port;
 			MasterServerClient.HostListUpdateTime = 1f;
 			MasterServerClient.HostDataUpdateTime = 1f;
-			MasterServerClient.EventClientStarted = () => m_events.Enqueue("started");
-			MasterServerClient.EventClientConnectFailed = () => m_events.Enqueue("connect failed");
-			MasterServerClient.EventClientRestored = () => m_events.Enqueue("restored");
-			MasterServerClient.EventClientStopped = () => m_events.Enqueue("stopped");
-			MasterServerClient.EventConnectionLost = () => m_events.Enqueue("lost");
-			MasterServerClient.EventOldVersion = () => m_events.Enqueue("old version");
-			MasterServerClient.EventRegisterHostSuccess = url => m_events.Enqueue("registered " + url);
-			MasterServerClient.EventRegisterHostReject = () => m_events.Enqueue("rejected");
-			MasterServerClient.EventGameFound = info => { m_found = info; m_events.Enqueue("found"); };
-			MasterServerClient.EventGameNotFound = () => m_events.Enqueue("not found");
-			MasterServerClient.EventHostsFound = hosts => { m_hostsFound = hosts.ToList(); m_events.Enqueue("hosts found"); };
+			MasterServerClient.EventClientStarted = () => Add("started");
+			MasterServerClient.EventClientConnectFailed = () => Add("connect failed");
+			MasterServerClient.EventClientRestored = () => Add("restored");
+			MasterServerClient.EventClientStopped = () => Add("stopped");
+			MasterServerClient.EventConnectionLost = () => Add("lost");
+			MasterServerClient.EventOldVersion = () => Add("old version");
+			MasterServerClient.EventRegisterHostSuccess = url => Add("registered " + url);
+			MasterServerClient.EventRegisterHostReject = () => Add("rejected");
+			MasterServerClient.EventGameFound = info => { m_found = info; Add("found"); };
+			MasterServerClient.EventGameNotFound = () => Add("not found");
+			MasterServerClient.EventHostsFound = hosts => { m_hostsFound = hosts.ToList(); Add("hosts found"); };
+		}
+
+		private void Add(string ev)
+		{
+			lock (m_events) m_events.Add(ev);
+		}
+
+		private bool Has(string ev)
+		{
+			lock (m_events) return m_events.Contains(ev);
 		}
 
 		public void Dispose()
@@ -68,17 +77,15 @@ namespace Tests.MasterServer
 		private void Expect(string ev)
 		{
 			var watch = Stopwatch.StartNew();
-			while (!m_events.Contains(ev) && watch.ElapsedMilliseconds < 5000)
+			while (!Has(ev) && watch.ElapsedMilliseconds < 5000)
 			{
 				MasterServerClient.Update(0f);
 				Thread.Sleep(5);
 			}
-			Assert.True(m_events.Contains(ev), "no '" + ev + "' in: " + string.Join(", ", m_events));
-			string removed;
-			var rest = m_events.ToList();
-			rest.Remove(ev);
-			while (m_events.TryDequeue(out removed)) { }
-			rest.ForEach(m_events.Enqueue);
+			lock (m_events)
+			{
+				Assert.True(m_events.Remove(ev), "no '" + ev + "' in: " + string.Join(", ", m_events));
+			}
 		}
 
 		private static IGHostInfo Arena()
@@ -115,22 +122,23 @@ namespace Tests.MasterServer
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
 			start.ArgumentList.Add(typeof(StandIn).Assembly.Location);
 			start.ArgumentList.Add(port.ToString());
-			using (var child = Process.Start(start))
+			var child = Process.Start(start);
+			try
 			{
-				Assert.Contains("listening", child.StandardOutput.ReadLine());
+				var listening = child.StandardOutput.ReadLineAsync();
+				Assert.True(listening.Wait(30000));
+				Assert.Contains("listening", listening.Result);
 				CmdDesc.Version = 1;
-				try
-				{
-					MasterServerClient.Port = port;
-					MasterServerClient.Start(m_adapter);
-					Expect("old version");
-					Assert.DoesNotContain("started", m_events);
-				}
-				finally
-				{
-					CmdDesc.Version = 2;
-					child.Kill();
-				}
+				MasterServerClient.Port = port;
+				MasterServerClient.Start(m_adapter);
+				Expect("old version");
+				Assert.False(Has("started"));
+			}
+			finally
+			{
+				CmdDesc.Version = 2;
+				child.Kill();
+				child.Dispose();
 			}
 		}
 
