@@ -123,23 +123,23 @@ namespace FenteFen
             }
 
             Append(read);
-            while (m_closed == 0 && m_pendingLength >= HeaderSize)
+            int start = 0;
+            while (m_closed == 0 && m_pendingLength - start >= HeaderSize)
             {
-                int len = BitConverter.ToInt32(m_pending, 0);
+                int len = BitConverter.ToInt32(m_pending, start);
                 if (len < 0 || len > MaxMessageSize)
                 {
                     Close("Invalid message length " + len, null);
                     return;
                 }
-                if (m_pendingLength < HeaderSize + len)
+                if (m_pendingLength - start < HeaderSize + len)
                 {
                     break;
                 }
 
                 var message = new byte[len];
-                Buffer.BlockCopy(m_pending, HeaderSize, message, 0, len);
-                m_pendingLength -= HeaderSize + len;
-                Buffer.BlockCopy(m_pending, HeaderSize + len, m_pending, 0, m_pendingLength);
+                Buffer.BlockCopy(m_pending, start + HeaderSize, message, 0, len);
+                start += HeaderSize + len;
 
                 var onReadBytes = OnReadBytes;
                 if (onReadBytes != null)
@@ -147,6 +147,8 @@ namespace FenteFen
                     onReadBytes(this, message, len);
                 }
             }
+            m_pendingLength -= start;
+            Buffer.BlockCopy(m_pending, start, m_pending, 0, m_pendingLength);
 
             if (m_closed == 0)
             {

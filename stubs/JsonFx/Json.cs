@@ -57,7 +57,8 @@ namespace JsonFx.Json
 	{
 		public static string Serialize(object value)
 		{
-			return ToNode(value) == null ? "null" : ToNode(value).ToJsonString();
+			var node = ToNode(value);
+			return node == null ? "null" : node.ToJsonString();
 		}
 
 		private static JsonNode ToNode(object value)

@@ -138,8 +138,8 @@ namespace com.velririo
 
 		public void LoadItems(string itemsGroupID, int count)
 		{
-			var items = Catalogue.Take(count).Select((item, i) => new KeyValuePair<string, string>(i.ToString(), JsonSerializer.Serialize(item)));
-			UnityPlayer.UnitySendMessage(m_listenerName, "OnItemsLoaded", JsonSerializer.Serialize(items.ToDictionary(p => p.Key, p => p.Value)));
+			var items = Catalogue.Take(count).Select((item, i) => new { i, item }).ToDictionary(p => p.i.ToString(), p => JsonSerializer.Serialize(p.item));
+			UnityPlayer.UnitySendMessage(m_listenerName, "OnItemsLoaded", JsonSerializer.Serialize(items));
 		}
 
 		/// <summary>Nothing was bought, so nothing is restored.</summary>
