@@ -1,6 +1,6 @@
 /*
  * Entry of the test assembly when a test starts it as a child process, for what ends the process
- * (a crash report). Under the test runner, Main is not used.
+ * (a crash report, a stack overflow). Under the test runner, Main is not used.
  */
 using System;
 using UnityEngine;
@@ -18,6 +18,10 @@ namespace Tests
 				new GameObject("Thrower").AddComponent<Thrower>();
 				EngineHost.RunFrame();
 				return 0;
+			}
+			if (args.Length == 1 && args[0] == "stream")
+			{
+				return FenteFen.ConnectionTests.StreamABurstToAMultithreadedHost();
 			}
 			return 2;
 		}

@@ -23,6 +23,7 @@ namespace FenteFen
         private byte[] m_pending = new byte[8192];
         private int m_pendingLength;
         private int m_closed;
+        private int m_closeRaised;
 
         public event ConnectionClosed OnClose;
         public event ConnectionReadBytes OnReadBytes;
@@ -42,16 +43,26 @@ namespace FenteFen
 
         public Socket Socket { get; private set; }
 
+        /// <summary>
+        /// Reads until the connection closes. Reads that complete at once are handled in this loop,
+        /// not by OnReceived, so a fast sender cannot deepen the stack.
+        /// </summary>
         public void BeginReceive()
         {
-            try
+            IAsyncResult ar;
+            do
             {
-                Socket.BeginReceive(m_buffer, 0, m_buffer.Length, SocketFlags.None, OnReceived, null);
+                try
+                {
+                    ar = Socket.BeginReceive(m_buffer, 0, m_buffer.Length, SocketFlags.None, OnReceived, null);
+                }
+                catch (Exception ex)
+                {
+                    Close("Receive failed", ex);
+                    return;
+                }
             }
-            catch (Exception ex)
-            {
-                Close("Receive failed", ex);
-            }
+            while (ar.CompletedSynchronously && Received(ar));
         }
 
         public void Send(byte[] data, int len)
@@ -63,7 +74,7 @@ namespace FenteFen
             {
                 lock (m_sendLock)
                 {
-                    Socket.Send(frame);
+                    Socket.SendExt(frame);
                 }
             }
             catch (Exception ex)
@@ -73,16 +84,12 @@ namespace FenteFen
         }
 
         /// <summary>
-        /// Closes the connection once; OnClose is raised the first time only.
+        /// Closes the connection; OnClose is raised once, by the first caller that reaches it, so no
+        /// caller returns before it has been raised and none waits for another.
         /// </summary>
         public void Close(string reason, Exception error)
         {
-            if (Interlocked.Exchange(ref m_closed, 1) != 0)
-            {
-                return;
-            }
-
-            if (reason != null || error != null)
+            if (Interlocked.Exchange(ref m_closed, 1) == 0 && (reason != null || error != null))
             {
                 Logger.Log("CI", "Closing connection " + ID + ": " + reason + (error != null ? " " + error.Message : string.Empty));
             }
@@ -97,13 +104,22 @@ namespace FenteFen
             Socket.Close();
 
             var onClose = OnClose;
-            if (onClose != null)
+            if (Interlocked.Exchange(ref m_closeRaised, 1) == 0 && onClose != null)
             {
                 onClose(this);
             }
         }
 
         private void OnReceived(IAsyncResult ar)
+        {
+            if (!ar.CompletedSynchronously && Received(ar))
+            {
+                BeginReceive();
+            }
+        }
+
+        /// <summary>Handles a finished read; true while the connection stays open.</summary>
+        private bool Received(IAsyncResult ar)
         {
             int read;
             try
@@ -113,13 +129,13 @@ namespace FenteFen
             catch (Exception ex)
             {
                 Close("Connection lost", ex is ObjectDisposedException ? null : ex);
-                return;
+                return false;
             }
 
             if (read <= 0)
             {
                 Close("Closed by the other side", null);
-                return;
+                return false;
             }
 
             Append(read);
@@ -130,7 +146,7 @@ namespace FenteFen
                 if (len < 0 || len > MaxMessageSize)
                 {
                     Close("Invalid message length " + len, null);
-                    return;
+                    return false;
                 }
                 if (m_pendingLength - start < HeaderSize + len)
                 {
@@ -149,11 +165,7 @@ namespace FenteFen
             }
             m_pendingLength -= start;
             Buffer.BlockCopy(m_pending, start, m_pending, 0, m_pendingLength);
-
-            if (m_closed == 0)
-            {
-                BeginReceive();
-            }
+            return m_closed == 0;
         }
 
         private void Append(int read)

@@ -7,7 +7,7 @@ namespace FenteFen
 {
     /// <summary>
     /// Listens on a TCP port. For each client it accepts, it asks OnClientConnect (false closes
-    /// the client), starts reading, then raises OnClientReady. A closed client leaves Clients.
+    /// the client), raises OnClientReady, then starts reading. A closed client leaves Clients.
     /// </summary>
     public class Server
     {
@@ -104,12 +104,12 @@ namespace FenteFen
             }
             else
             {
-                client.BeginReceive();
                 var onReady = OnClientReady;
                 if (onReady != null)
                 {
                     onReady(this, client);
                 }
+                client.BeginReceive();
             }
 
             Accept();

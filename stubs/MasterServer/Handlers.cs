@@ -23,8 +23,13 @@ namespace MasterServerStandIn
 	{
 		public override void Execute()
 		{
+			var result = MasterServer.Current.Register(m_desc.From, m_desc.HostInfo);
+			if (result == null)
+			{
+				return;
+			}
 			var answer = CmdDesc.Get<CmdRegisterHostAnswerDesc>();
-			answer.RegisterHostAnswer = MasterServer.Current.Register(m_desc.From, m_desc.HostInfo);
+			answer.RegisterHostAnswer = result.Value;
 			answer.HTTPServerUrl = answer.RegisterHostAnswer == CmdRegisterHostAnswerDesc.RegisterHostResult.Success
 				? MasterServer.Current.Settings.HttpServerUrl
 				: string.Empty;

@@ -125,13 +125,18 @@ namespace MasterServerStandIn
 			m_connection.Send(answer, clientId);
 		}
 
-		public CmdRegisterHostAnswerDesc.RegisterHostResult Register(int clientId, HostInfo info)
+		/// <summary>Null when the client is gone: its registration is dropped.</summary>
+		public CmdRegisterHostAnswerDesc.RegisterHostResult? Register(int clientId, HostInfo info)
 		{
 			if (m_hosts.Any(h => h.Key == clientId))
 			{
 				return CmdRegisterHostAnswerDesc.RegisterHostResult.AlredyHost;
 			}
 			var client = m_connection.GetServerInfo()[clientId];
+			if (client == null)
+			{
+				return null;
+			}
 			m_hosts.Add(new KeyValuePair<int, Host>(clientId, new Host { Info = info, Address = IpAddres.Parse(client.RemoteIpAddres()) }));
 			Logger.Log(LogLayer, "Host registered by client " + clientId + ": " + info.HostName + ":" + info.Port);
 			return CmdRegisterHostAnswerDesc.RegisterHostResult.Success;

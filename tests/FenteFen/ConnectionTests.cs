@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using FenteFen;
 using Xunit;
 
@@ -45,6 +47,21 @@ namespace Tests.FenteFen
 			Assert.Equal(2, ids.Distinct().Count());
 			Assert.Throws<HostErrorExeption>(() => first.StartHost(new HostInfo { Port = NetUtils.GetFreePort() }, false));
 			TestNet.Close(first, second, server);
+		}
+
+		[Fact]
+		public void HostOutlivesClientsThatCloseAtOnce()
+		{
+			var server = TestNet.Host();
+			for (int i = 0; i < 20; i++)
+			{
+				new TcpClient("127.0.0.1", server.GetHostInfo().Port).Close();
+			}
+			Assert.True(TestNet.Pump(() => server.GetServerInfo().Clients.Length == 0, server));
+			var client = TestNet.Join(server);
+			client.Send(TestNet.Chat("still here"));
+			Assert.True(TestNet.Pump(() => TestNet.Handled.Count == 1, server, client));
+			TestNet.Close(client, server);
 		}
 
 		[Fact]
@@ -171,6 +188,41 @@ namespace Tests.FenteFen
 		}
 
 		[Fact]
+		public void AKickCrossingTheClientsDisconnectStillRaisesDisconnectedFromServer()
+		{
+			var server = TestNet.Host();
+			var client = TestNet.Join(server);
+			bool lost = false;
+			client.EventDisconnectedFromServer += () => lost = true;
+			var closing = new ManualResetEventSlim();
+			var disconnected = new ManualResetEventSlim();
+			// Holds the client's receive thread inside its own Close of the kicked connection until Disconnect has run.
+			string closedByServer = "Closing connection " + client.GetClientInfo().ID + ": Closed by the other side";
+			Action<string, UnityEngine.Object, UnityEngine.LogType> hold = (message, context, type) =>
+			{
+				if (message.Contains(closedByServer))
+				{
+					closing.Set();
+					disconnected.Wait(300);
+				}
+			};
+			UnityEngine.Debug.EventLog += hold;
+			try
+			{
+				server.Kick(TestNet.IdOn(server, client));
+				Assert.True(closing.Wait(5000));
+				client.Disconnect();
+				disconnected.Set();
+			}
+			finally
+			{
+				UnityEngine.Debug.EventLog -= hold;
+			}
+			Assert.True(TestNet.Pump(() => lost, server, client));
+			TestNet.Close(client, server);
+		}
+
+		[Fact]
 		public void TickKicksAPeerSilentTooLong()
 		{
 			var server = TestNet.Host(new TestAdapter { MaxDelay = 0.5f });
@@ -205,6 +257,66 @@ namespace Tests.FenteFen
 			client.NetworkTraffic.Tick(6f);
 			Assert.Equal("0 Bytes / sec", client.NetworkTraffic.GetBandwidthOutInfo());
 			TestNet.Close(client, server);
+		}
+
+		[Fact]
+		public void AMultithreadedHostTakesAFastBurstWithoutOverflowingItsStack()
+		{
+			var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+			foreach (var arg in new[] { typeof(Program).Assembly.Location, "stream" }) start.ArgumentList.Add(arg);
+			using (var child = Process.Start(start))
+			{
+				var output = child.StandardError.ReadToEndAsync();
+				Assert.True(child.WaitForExit(60000));
+				Assert.True(child.ExitCode == 0, "exit code " + child.ExitCode + " " + output.Result);
+			}
+		}
+
+		/// <summary>In a child process: 512 MB of 16 KB commands to a multithreaded host; 0 once all are received.</summary>
+		public static int StreamABurstToAMultithreadedHost()
+		{
+			TestNet.Init();
+			var server = new SocketNetworkConnection(new TestAdapter());
+			server.Init();
+			int received = 0;
+			server.EventCmdReceived += cmd => { Interlocked.Increment(ref received); cmd.ReturnToPool(); };
+			server.StartHost(new HostInfo { Port = NetUtils.GetFreePort() }, true);
+			var frame = Frame(CmdDesc.Pack(TestNet.Chat(new string('x', 16 * 1024)), out _));
+			var burst = Enumerable.Repeat(frame, 1024).SelectMany(b => b).ToArray();
+			using (var raw = new TcpClient("127.0.0.1", server.GetHostInfo().Port))
+			{
+				for (int i = 0; i < 32; i++)
+				{
+					raw.GetStream().Write(burst, 0, burst.Length);
+				}
+				var watch = Stopwatch.StartNew();
+				while (received < 32 * 1024 && watch.ElapsedMilliseconds < 30000)
+				{
+					Thread.Sleep(10);
+				}
+			}
+			return received == 32 * 1024 ? 0 : 1;
+		}
+
+		[Fact]
+		public void SendingToAPeerThatNeverReadsDoesNotBlock()
+		{
+			var server = TestNet.Host();
+			using (var raw = new TcpClient("127.0.0.1", server.GetHostInfo().Port))
+			{
+				Assert.True(TestNet.Pump(() => server.GetServerInfo().Clients.Length == 1, server));
+				int id = server.GetServerInfo().Clients[0].ID;
+				string text = new string('x', 16 * 1024);
+				var sending = Task.Run(() =>
+				{
+					for (int i = 0; i < 1024; i++)
+					{
+						server.Send(TestNet.Chat(text), id);
+					}
+				});
+				Assert.True(sending.Wait(10000));
+			}
+			TestNet.Close(server);
 		}
 	}
 }
