@@ -169,19 +169,28 @@ public abstract class BinaryStorageBase : IStorage
 
 	public bool Load()
 	{
-		return Load(LoadBytes());
+		return Read(LoadBytes);
 	}
 
 	public bool Load(byte[] bytes)
 	{
-		if (bytes == null || bytes.Length == 0)
-		{
-			return false;
-		}
+		return Read(() => bytes);
+	}
 
+	#endregion
+
+	/// <summary>Gets the bytes and reads the values in them; a damaged save gives false with an assert.</summary>
+	private bool Read(Func<byte[]> loadBytes)
+	{
 		var values = new Dictionary<string, object>();
 		try
 		{
+			byte[] bytes = loadBytes();
+			if (bytes == null || bytes.Length == 0)
+			{
+				return false;
+			}
+
 			using (var reader = new BinaryReader(new MemoryStream(bytes)))
 			{
 				int count = reader.ReadInt32();
@@ -217,8 +226,6 @@ public abstract class BinaryStorageBase : IStorage
 		m_values = values;
 		return true;
 	}
-
-	#endregion
 
 	protected string GetBase64String(byte[] data)
 	{

@@ -171,8 +171,14 @@ namespace com.sm.helpers
 	{
 		private const string Unknown = "unknown";
 
+		/// <summary>MemAvailable of /proc/meminfo where the system has it; else the last garbage collection's figures.</summary>
 		public long GetFreeSystemMemorySize()
 		{
+			var available = File.Exists("/proc/meminfo") ? File.ReadLines("/proc/meminfo").FirstOrDefault(l => l.StartsWith("MemAvailable:")) : null;
+			if (available != null)
+			{
+				return long.Parse(available.Split(' ', StringSplitOptions.RemoveEmptyEntries)[1]) * 1024;
+			}
 			var memory = GC.GetGCMemoryInfo();
 			return memory.TotalAvailableMemoryBytes - memory.MemoryLoadBytes;
 		}
@@ -219,7 +225,7 @@ namespace com.sm.helpers
 		public string GetWifiMacAddress()
 		{
 			var adapter = NetworkInterface.GetAllNetworkInterfaces()
-				.FirstOrDefault(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.GetPhysicalAddress().GetAddressBytes().Length == 6);
+				.FirstOrDefault(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.OperationalStatus == OperationalStatus.Up && n.GetPhysicalAddress().GetAddressBytes().Length == 6);
 			return adapter == null
 				? "02:00:00:00:00:00"
 				: string.Join(":", adapter.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("x2")));

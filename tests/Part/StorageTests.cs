@@ -64,6 +64,8 @@ namespace Tests.Part
 			Check(loaded);
 			loaded.Clear();
 			Assert.False(loaded.IsAvailable());
+			PlayerPrefs.SetString("save", "not base64!");
+			Assert.False(loaded.Load());
 
 			var prefs = new PlayerPrefsStorage("p_");
 			Fill(prefs);
