@@ -3,6 +3,7 @@
  * (a crash report, a stack overflow). Under the test runner, Main is not used.
  */
 using System;
+using System.Diagnostics;
 using UnityEngine;
 
 namespace Tests
@@ -24,6 +25,15 @@ namespace Tests
 				return FenteFen.ConnectionTests.StreamABurstToAMultithreadedHost();
 			}
 			return 2;
+		}
+
+		/// <summary>Starts this assembly as a child process with the given arguments, its output redirected.</summary>
+		public static Process StartChild(params string[] args)
+		{
+			var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+			start.ArgumentList.Add(typeof(Program).Assembly.Location);
+			foreach (var arg in args) start.ArgumentList.Add(arg);
+			return Process.Start(start);
 		}
 
 		private class Thrower : MonoBehaviour

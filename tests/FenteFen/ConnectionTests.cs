@@ -262,9 +262,7 @@ namespace Tests.FenteFen
 		[Fact]
 		public void AMultithreadedHostTakesAFastBurstWithoutOverflowingItsStack()
 		{
-			var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-			foreach (var arg in new[] { typeof(Program).Assembly.Location, "stream" }) start.ArgumentList.Add(arg);
-			using (var child = Process.Start(start))
+			using (var child = Program.StartChild("stream"))
 			{
 				var output = child.StandardError.ReadToEndAsync();
 				Assert.True(child.WaitForExit(60000));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -27,9 +26,7 @@ namespace Tests.Part
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "crash-" + Guid.NewGuid());
 			Directory.CreateDirectory(folder);
-			var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-			foreach (var arg in new[] { typeof(Program).Assembly.Location, "crash", folder }) start.ArgumentList.Add(arg);
-			using (var child = Process.Start(start))
+			using (var child = Program.StartChild("crash", folder))
 			{
 				Assert.True(child.WaitForExit(60000));
 				Assert.NotEqual(0, child.ExitCode);
