@@ -48,8 +48,8 @@ namespace FenteFen
 
         public override StringBuilder ToString(StringBuilder sb)
         {
-            sb.AppendLine("Host time = ").Append(HostTime);
-            sb.AppendLine("Client time = ").Append(ClientTime);
+            sb.Append("Host time = ").Append(HostTime).AppendLine();
+            sb.Append("Client time = ").Append(ClientTime).AppendLine();
             return sb;
         }
     }

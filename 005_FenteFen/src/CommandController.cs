@@ -109,12 +109,12 @@ namespace FenteFen
                     if (m_container.Count > 0)
                     {
                         m_used++;
-                        m_totalUsed++;
+                        Interlocked.Increment(ref m_totalUsed);
                         return m_container.Dequeue();
                     }
 
-                m_created++;
-                m_totalCreated++;
+                Interlocked.Increment(ref m_created);
+                Interlocked.Increment(ref m_totalCreated);
 
                 if (m_created >= 10)
                 {
@@ -130,7 +130,7 @@ namespace FenteFen
                     if (!m_container.Contains(obj))
                     {
                         m_returned++;
-                        m_totalReturned++;
+                        Interlocked.Increment(ref m_totalReturned);
                         m_container.Enqueue(obj);
                         return true;
                     }

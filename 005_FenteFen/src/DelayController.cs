@@ -174,6 +174,7 @@ namespace FenteFen
                 {
                     return -1f;
                 }
+                return 0f;
             }
             return delay.m_in;
         }
@@ -187,6 +188,7 @@ namespace FenteFen
                 {
                     return -1f;
                 }
+                return 0f;
             }
             return delay.m_out;
         }

@@ -89,7 +89,7 @@ namespace FenteFen
                 Init();
             }
 
-            return m_sip.Equals(obj);
+            return m_sip.Equals(obj is IpAddres ? obj.ToString() : obj);
         }
         public override int GetHashCode()
         {

@@ -66,7 +66,7 @@ namespace FenteFen
             {
                 try
                 {
-                    var testSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                    using var testSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                     testSocket.Bind(new IPEndPoint(ipAddress, port));
                     testSocket.Close();
                     return port;
@@ -81,7 +81,7 @@ namespace FenteFen
         public static bool Is64BitPlatform()
         {
             string architewow6432 = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432");
-            return !string.IsNullOrEmpty(architewow6432) && architewow6432.Substring(0, 3) != "x86";
+            return Environment.Is64BitProcess || !string.IsNullOrEmpty(architewow6432) && architewow6432.Substring(0, 3) != "x86";
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace FenteFen
 {
@@ -58,8 +59,8 @@ namespace FenteFen
                 cmdTraffic.m_updateTime = DateTime.Now;
             }
 
-            m_packetsSended++;
-            m_bytesSended += byteCount;
+            Interlocked.Increment(ref m_packetsSended);
+            Interlocked.Add(ref m_bytesSended, byteCount);
         }
         public void PacketReceived(Type cmdType, int byteCount)
         {
@@ -86,8 +87,8 @@ namespace FenteFen
                 cmdTraffic.m_updateTime = DateTime.Now;
             }
 
-            m_packetsRecieved++;
-            m_bytesRecieved += byteCount;
+            Interlocked.Increment(ref m_packetsRecieved);
+            Interlocked.Add(ref m_bytesRecieved, byteCount);
         }
         public string GetSendedInfo()
         {

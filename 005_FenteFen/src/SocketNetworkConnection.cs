@@ -141,6 +141,8 @@ namespace FenteFen
             }
             catch (SocketException ex)
             {
+                m_connectionType = ConnectionType.None;
+                State = NetworkState.None;
                 throw new HostErrorExeption(HostError.NetworkConnectionError, ex.Message);
             }
         }
@@ -160,7 +162,17 @@ namespace FenteFen
             Log("Connect to " + ip);
             State = NetworkState.ClientConnectingToHost;
 
-            IPAddress[] adresses = Dns.GetHostEntry(ip).AddressList;
+            IPAddress[] adresses;
+            try
+            {
+                adresses = Dns.GetHostAddresses(ip);
+            }
+            catch (SocketException)
+            {
+                State = NetworkState.None;
+                EventFailedToConnect.SafeInvoke();
+                return;
+            }
             bool found = false;
             foreach (var address in adresses)
             {
@@ -173,8 +185,7 @@ namespace FenteFen
                     result.AsyncWaitHandle.WaitOne(5000);
                     if (!result.IsCompleted)
                     {
-                        try { sock.EndConnect(result); }
-                        catch (Exception) { }
+                        sock.Close();
                         EventFailedToConnect.SafeInvoke();
                     }
                     result = null;
@@ -279,7 +290,7 @@ namespace FenteFen
                     }
                 }
             }
-            cmd.ReturnToPool();
+            ReturnSendedToPool(cmd);
         }
 
         public override void Send(CmdDesc cmd, int clientId)
@@ -327,7 +338,7 @@ namespace FenteFen
                     Logger.LogError("ClientInfo for '" + clientId + "' not found");
                 }
             }
-            cmd.ReturnToPool();
+            ReturnSendedToPool(cmd);
         }
 
         public override void Send(CmdDesc cmd, ClientInfo clientInfo)
@@ -366,7 +377,7 @@ namespace FenteFen
                     );
                 }
             }
-            cmd.ReturnToPool();
+            ReturnSendedToPool(cmd);
         }
 
         public override void Send(CmdDesc cmd, List<int> clientsId, CmdSendMode mode = CmdSendMode.Optional)
@@ -423,7 +434,7 @@ namespace FenteFen
             {
                 NetworkTraffic.PacketSended(cmd.GetType(), len);
             }
-            cmd.ReturnToPool();
+            ReturnSendedToPool(cmd);
         }
 
         public override void SendAllClients(CmdDesc cmd)
@@ -465,7 +476,7 @@ namespace FenteFen
             {
                 NetworkTraffic.PacketSended(cmd.GetType(), len);
             }
-            cmd.ReturnToPool();
+            ReturnSendedToPool(cmd);
         }
 
         public override bool IsClient()
@@ -544,6 +555,7 @@ namespace FenteFen
             else
             {
                 Logger.LogError("Connection with remote node is failed. ");
+                sock.Close();
                 if (m_multithreaded)
                 {
                     EventFailedToConnect.SafeInvoke();
@@ -564,6 +576,24 @@ namespace FenteFen
             }
 
             ar = null;
+        }
+
+        /// <summary>
+        /// Returns a sent command to the pool once the events queued for it have run.
+        /// </summary>
+        void ReturnSendedToPool(CmdDesc cmd)
+        {
+            if (m_multithreaded)
+            {
+                cmd.ReturnToPool();
+            }
+            else
+            {
+                lock (m_actionsQueue)
+                {
+                    m_actionsQueue.Enqueue(() => cmd.ReturnToPool());
+                }
+            }
         }
 
         bool OnClientConnect(Server server, ClientInfo client)

@@ -19,7 +19,7 @@ namespace FenteFen
             this.port = port;
             this.username = username;
             this.password = password;
-            host = Dns.GetHostEntry(hostname).AddressList[0];
+            host = System.Array.Find(Dns.GetHostAddresses(hostname), a => a.AddressFamily == AddressFamily.InterNetwork);
         }
     }
 }

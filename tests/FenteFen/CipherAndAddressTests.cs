@@ -52,6 +52,8 @@ namespace Tests.FenteFen
 			Assert.False(comparer.Equals(ip, local));
 			var pings = new Dictionary<IpAddres, int>(comparer) { { ip, 30 } };
 			Assert.Equal(30, pings[read]);
+			Assert.Equal(ip, read);
+			Assert.NotEqual(ip, local);
 			Assert.Equal("0.0.0.0", new IpAddres().ToString());
 		}
 
@@ -73,6 +75,8 @@ namespace Tests.FenteFen
 				Assert.Equal("127.0.0.1", client.LocalIpAddres());
 			}
 			listener.Stop();
+			Assert.Equal(Environment.Is64BitOperatingSystem, NetUtils.Is64BitPlatform());
+			Assert.Equal(IPAddress.Parse("127.0.0.2"), new SocksProxy("127.0.0.2", 1080, "user", "secret").host);
 		}
 	}
 }

@@ -42,8 +42,11 @@ namespace Tests.FenteFen
 			var back = Assert.IsType<CmdChatDesc>(CmdDesc.Unpack(data, 0, len, out int readed));
 			Assert.Equal(("hello", len), (back.Text, readed));
 			back.ReturnToPool();
-			var handedOut = Enumerable.Range(0, 50).Select(_ => CmdDesc.Get<CmdChatDesc>()).ToList();
-			Assert.Contains(chat, handedOut);
+			// Veto descs are used by this class alone, so no other test fills their pool meanwhile.
+			var veto = CmdDesc.Get<CmdVetoDesc>();
+			veto.ReturnToPool();
+			var handedOut = Enumerable.Range(0, 50).Select(_ => CmdDesc.Get<CmdVetoDesc>()).ToList();
+			Assert.Contains(veto, handedOut);
 			handedOut.ForEach(desc => desc.ReturnToPool());
 
 			Assert.Null(CmdDesc.Unpack(data, 0, 3, out readed));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
@@ -37,7 +38,7 @@ namespace Tests.FenteFen
 			var first = new SocketNetworkConnection(new TestAdapter());
 			first.Init();
 			first.EventConnectedToServer += () => joined = true;
-			first.Connect("127.0.0.1", server.GetHostInfo().Port, false);
+			first.Connect("127.0.0.2", server.GetHostInfo().Port, false);
 			var second = TestNet.Join(server);
 			Assert.True(TestNet.Pump(() => joined && connected.Count == 2, server, first, second));
 
@@ -46,6 +47,11 @@ namespace Tests.FenteFen
 			Assert.DoesNotContain(1, ids);
 			Assert.Equal(2, ids.Distinct().Count());
 			Assert.Throws<HostErrorExeption>(() => first.StartHost(new HostInfo { Port = NetUtils.GetFreePort() }, false));
+			var busy = new SocketNetworkConnection(new TestAdapter());
+			busy.Init();
+			Assert.Throws<HostErrorExeption>(() => busy.StartHost(new HostInfo { Port = server.GetHostInfo().Port }, false));
+			Assert.Equal((NetworkState.None, false), (busy.State, busy.IsServer()));
+			busy.DeInit();
 			TestNet.Close(first, second, server);
 		}
 
@@ -65,7 +71,7 @@ namespace Tests.FenteFen
 		}
 
 		[Fact]
-		public void ConnectingToAClosedPortFails()
+		public void ConnectingFailsOnAClosedPortAnUnknownHostOrAHostThatNeverAccepts()
 		{
 			var client = new SocketNetworkConnection(new TestAdapter());
 			client.Init();
@@ -74,6 +80,26 @@ namespace Tests.FenteFen
 			client.Connect("127.0.0.1", NetUtils.GetFreePort(), false);
 			Assert.True(TestNet.Pump(() => failed, client));
 			Assert.Equal(NetworkState.None, client.State);
+
+			failed = false;
+			client.Connect("no-such-host.invalid", 7777, false);
+			Assert.True(failed);
+			Assert.Equal(NetworkState.None, client.State);
+
+			// A full backlog leaves further connects pending: Connect gives up after its 5 s.
+			using (var listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+			{
+				listener.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+				listener.Listen(0);
+				var waiting = new List<Socket>();
+				do waiting.Add(new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp));
+				while (waiting.Count < 10 && waiting.Last().ConnectAsync((IPEndPoint)listener.LocalEndPoint).Wait(300));
+				failed = false;
+				var connecting = Task.Run(() => client.Connect("127.0.0.1", listener.LocalEndPoint.Port(), false));
+				Assert.True(connecting.Wait(8000));
+				Assert.True(TestNet.Pump(() => failed && client.State == NetworkState.None, client));
+				waiting.ForEach(s => s.Dispose());
+			}
 			client.DeInit();
 		}
 
@@ -86,8 +112,12 @@ namespace Tests.FenteFen
 			int idA = TestNet.IdOn(server, a);
 			int idB = TestNet.IdOn(server, b);
 			var got = new List<string>();
+			var sent = new List<string>();
 			foreach (var (connection, who) in new[] { (server, "server"), (a, "a"), (b, "b") })
+			{
 				connection.EventCmdReceived += cmd => { if (cmd is CmdChatDesc chat) got.Add(who + " < " + chat.From + ":" + chat.Text); };
+				connection.EventCmdSended += (cmd, to) => { if (cmd is CmdChatDesc chat) sent.Add(who + " > " + to + ":" + chat.Text); };
+			}
 
 			a.Send(TestNet.Chat("from a"));
 			server.Send(TestNet.Chat("to b"), idB);
@@ -100,6 +130,8 @@ namespace Tests.FenteFen
 			Assert.Equal(new[] { "a < 1:to all", "a < 1:to info", "a < 1:to list", "b < 1:to all", "b < 1:to b",
 				"server < 1:to list", "server < 1:to self", "server < " + idA + ":from a" }, got.OrderBy(s => s, StringComparer.Ordinal));
 			Assert.Equal(8, TestNet.Handled.Count);
+			Assert.Equal(new[] { "a > 1:from a", "server > 1:to list", "server > " + idA + ":to all", "server > " + idA + ":to info",
+				"server > " + idA + ":to list", "server > " + idB + ":to all", "server > " + idB + ":to b" }, sent.OrderBy(s => s, StringComparer.Ordinal));
 			TestNet.Close(a, b, server);
 		}
 
@@ -230,6 +262,7 @@ namespace Tests.FenteFen
 			bool lost = false;
 			client.EventDisconnectedFromServer += () => lost = true;
 			Assert.True(TestNet.Pump(() => server.NetworkTraffic.GetTraffic(typeof(CmdPingDesc)).m_receivedCount == 1, server));
+			Assert.Equal((0f, 0f, -1f), (server.DelayController.GetPlayerDelayIn(server.ServerId), server.DelayController.GetPlayerDelayOut(server.ServerId), server.DelayController.GetPlayerDelayIn(99)));
 			server.Tick(0.4f);
 			server.Tick(0.4f);
 			Assert.True(TestNet.Pump(() => lost, server, client));
