@@ -94,7 +94,7 @@ public static class ConvertExtensions
 	public static string ToUTF8String(this byte[] _this)
 	{
 		StringBuilder builder = new StringBuilder(_this.Length);
-		foreach (byte b in _this) builder.Append((char)b);
+		builder.Append(Encoding.UTF8.GetString(_this));
 
 		return builder.ToString();
 	}

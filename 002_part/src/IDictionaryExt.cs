@@ -175,9 +175,10 @@ public static class IDictionaryExt {
 		try {
 			// Floating-point values are cast, so they truncate toward zero: 2.9 becomes 2 and -2.9
 			// becomes -2, whereas ToInt32 would round 2.9 to 3. Other types go through ToInt32, so
-			// a string such as "2.5" or a value beyond int range throws and gives false.
+			// a string such as "2.5" or a value beyond int range throws and gives false, as does
+			// NaN or a floating-point value beyond int range in the checked cast.
 			if ((convertible is double) || (convertible is float))
-				value = (int)convertible.ToDouble (null);
+				value = checked((int)convertible.ToDouble (null));
 			else
 				value = convertible.ToInt32 (null);
 		} catch (System.Exception) {
@@ -201,11 +202,11 @@ public static class IDictionaryExt {
 		if (convertible == null)
 			return false;
 		try {
-			// Floats and doubles truncate as in GetInt, e.g. 7.8 becomes 7; other values go
-			// through ToUInt64, which throws on negative numbers and non-integer strings, giving
-			// false.
+			// Floats and doubles truncate as in GetInt, e.g. 7.8 becomes 7, and give false when
+			// negative or out of range; other values go through ToUInt64, which throws on negative
+			// numbers and non-integer strings, giving false.
 			if ((convertible is double) || (convertible is float))
-				value = (ulong)convertible.ToDouble (null);
+				value = checked((ulong)convertible.ToDouble (null));
 			else
 				value = convertible.ToUInt64 (null);
 		} catch (System.Exception) {
@@ -232,7 +233,7 @@ public static class IDictionaryExt {
 			// ToInt64 accepts the full long range, so 3000000000 succeeds here even though GetInt
 			// fails on it.
 			if ((convertible is double) || (convertible is float))
-				value = (long)convertible.ToDouble (null);
+				value = checked((long)convertible.ToDouble (null));
 			else
 				value = convertible.ToInt64 (null);
 		} catch (System.Exception) {
@@ -260,9 +261,12 @@ public static class IDictionaryExt {
 		if (str == null)
 			return false;
 		// Enum.Parse is case-sensitive and also accepts numeric text such as "2". A name it cannot
-		// match throws ArgumentException, which is not caught, so it escapes even GetEnumTry
-		// instead of returning false.
-		value = (T)System.Enum.Parse (typeof(T), str);
+		// match gives false.
+		try {
+			value = (T)System.Enum.Parse (typeof(T), str);
+		} catch (System.ArgumentException) {
+			return false;
+		}
 		return true;
 	}
 	public static T GetEnum<T> (this IDictionary _this, string fieldName) {

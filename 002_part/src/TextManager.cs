@@ -148,9 +148,6 @@ public class TextManager : SingletonGameObject<TextManager>
 			return;
 		}
 
-		m_currentLanguage = language;
-		m_textTable.Clear();
-
 		string text = string.Empty;
 		switch (m_loadType)
 		{
@@ -158,6 +155,11 @@ public class TextManager : SingletonGameObject<TextManager>
 				{
 					string path = m_languagesFolder + language.ToString().ToLower();
 					TextAsset textAsset = Resources.Load<TextAsset>(path);
+					if (textAsset == null)
+					{
+						Debug.LogError("Language file '" + path + "' not found", this);
+						return;
+					}
 					text = textAsset.text;
 					Resources.UnloadAsset(textAsset);
 					break;
@@ -174,6 +176,7 @@ public class TextManager : SingletonGameObject<TextManager>
 							if (!string.IsNullOrEmpty(unpackerWww.error))
 							{
 								Debug.LogError("Error unpacking " + streamingAssetsPath + System.Environment.NewLine + unpackerWww.error);
+								return;
 							}
 							text = unpackerWww.text;
 						}
@@ -195,6 +198,8 @@ public class TextManager : SingletonGameObject<TextManager>
 				break;
 		}
 
+		m_currentLanguage = language;
+		m_textTable.Clear();
 		Load(text);
     }
 

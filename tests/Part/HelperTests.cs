@@ -43,7 +43,7 @@ namespace Tests.Part
 			Assert.False(d.GetStringTry("i", out _));
 			Assert.Equal("7", d.GetString("s"));
 			Assert.Throws<InvalidCastException>(() => d.GetString("missing"));
-			Assert.Throws<ArgumentException>(() => d.GetEnumTry<Mode>("b", out _));
+			Assert.False(d.GetEnumTry<Mode>("b", out _));
 		}
 
 		[Fact]
@@ -54,7 +54,7 @@ namespace Tests.Part
 			Assert.Null("abc".ToBytesFromHex());
 			Assert.Null("zz".ToBytesFromHex());
 			Assert.Equal("AQI=", new byte[] { 1, 2 }.ToBase64String());
-			Assert.Equal("hi", "hi".ToBytesFromUTF8().ToUTF8String());
+			Assert.Equal("héllo ✓", "héllo ✓".ToBytesFromUTF8().ToUTF8String());
 
 			int sum = 0;
 			((Action<int, int>)((a, b) => sum = a + b)).SafeInvoke(2, 3);

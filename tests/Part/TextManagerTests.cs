@@ -23,6 +23,10 @@ namespace Tests.Part
 			Assert.Equal(">nothing<", manager.Translate("nothing"));
 			Assert.Equal("Score: 7", "score".Translate().SetMessageArgs(7));
 
+			manager.Load(SystemLanguage.French);
+			Assert.Equal(SystemLanguage.English, manager.CurrentLanguage);
+			Assert.Equal("Exit", "exit".Translate());
+
 			manager.Load("<language><word id=\"exit\" text=\"Quit\"/><word id=\"empty\" text=\"\"/></language>");
 			Assert.Equal(1, changes);
 			Assert.Equal("Quit", "exit".Translate());
