@@ -106,7 +106,7 @@ namespace IG.MultiplayerCommands
             sb.Append("Enemy index = ").AppendLine(EnemyIndex.ToString());
 
             sb.Append("Enemy indexes count = ").AppendLine(EnemyIndexes.Count.ToString());
-            if (EnemyIndexes.Count > 1)
+            if (EnemyIndexes.Count > 0)
             {
                 for (int i = 0; i < EnemyIndexes.Count; i++)
                 {
