@@ -93,9 +93,6 @@ public static class ConvertExtensions
 	/// </summary>
 	public static string ToUTF8String(this byte[] _this)
 	{
-		StringBuilder builder = new StringBuilder(_this.Length);
-		builder.Append(Encoding.UTF8.GetString(_this));
-
-		return builder.ToString();
+		return Encoding.UTF8.GetString(_this);
 	}
 }
