@@ -1,7 +1,5 @@
 namespace FenteFen
 {
-#if !UNITY_WEBGL &&!PLAY_FAB
-#endif
     using System.Diagnostics;
 
     using SM_Core;

@@ -2,9 +2,6 @@ using System.Net;
 using System.Net.Sockets;
 using SM_Core;
 
-#if SOCKET_NETWORK_DEBUG
-#endif
-
 namespace FenteFen
 {
     public struct SocksProxy
