@@ -185,9 +185,9 @@ public class TextManager : SingletonGameObject<TextManager>
 					{ 
 						using (FileStream fileStream = File.OpenRead(streamingAssetsPath))
 						{
-							using (var unpackerWww = new StreamReader(fileStream))
+							using (var reader = new StreamReader(fileStream))
 							{
-								text = unpackerWww.ReadToEnd();
+								text = reader.ReadToEnd();
 							}
 						}
 					}

@@ -20,9 +20,9 @@ namespace FenteFen
             var list = new List<KeyValuePair<Type, int>>();
             foreach (Type data in desc)
             {
-                var cashAttr = Attribute.GetCustomAttribute(data, typeof(AssemblyIndexOrderAttribute)) as AssemblyIndexOrderAttribute;
-                if (cashAttr != null)
-                    list.Add(new KeyValuePair<Type, int>(data, cashAttr.AssemblyIndexOrder));
+                var orderAttribute = Attribute.GetCustomAttribute(data, typeof(AssemblyIndexOrderAttribute)) as AssemblyIndexOrderAttribute;
+                if (orderAttribute != null)
+                    list.Add(new KeyValuePair<Type, int>(data, orderAttribute.AssemblyIndexOrder));
             }
             Sort(list);
 

@@ -80,8 +80,8 @@ namespace FenteFen
 
         public static bool Is64BitPlatform()
         {
-            string architewow6432 = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432");
-            return Environment.Is64BitProcess || !string.IsNullOrEmpty(architewow6432) && architewow6432.Substring(0, 3) != "x86";
+            string architew6432 = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432");
+            return Environment.Is64BitProcess || !string.IsNullOrEmpty(architew6432) && architew6432.Substring(0, 3) != "x86";
         }
     }
 }
