@@ -17,11 +17,11 @@ namespace IG.MultiplayerCommands
             TrapTime = -1f;
             PunchType = PunchType.Undefined;
             Valid = false;
-            EnemyIndex = 255;
+            EnemyIndex = byte.MaxValue;
             EnemyIndexes = new List<byte>();
             WeaponUID = uint.MaxValue;
             WeaponEffectId = -1;
-            TrapIndex = 65535;
+            TrapIndex = ushort.MaxValue;
             BeBlocked = false;
             PartHide = CharacterPart.None;
             PartCutoff = CharacterPart.None;

@@ -71,7 +71,7 @@ public class CrashReporter : SingletonGameObject<CrashReporter>, ITickable
 
 	public void CheckForNewCrashLogs ()
 	{
-		var crashLogs = Directory.GetFiles (CrashFolder, CrashPrefix + "*" + ".txt");
+		var crashLogs = Directory.GetFiles (CrashFolder, CrashPrefix + "*" + CrashExtention);
 
 		if (crashLogs.Length == 0)
 		{
@@ -81,7 +81,7 @@ public class CrashReporter : SingletonGameObject<CrashReporter>, ITickable
 		var logPathes = new List<string> (crashLogs.Length);
 		foreach (var crashLog in crashLogs)
 		{
-			if (crashLog.EndsWith (MarkSuffix + ".txt"))
+			if (crashLog.EndsWith (MarkSuffix + CrashExtention))
 			{
 				continue;
 			}

@@ -13,9 +13,9 @@ public static class SMGamepadMetro
 
 	static SMGamepadMetro()
 	{
-		// 65535 / 6 is integer division, so 10922.5 is truncated to 10922, about a sixth of the
+		// ushort.MaxValue / 6 is integer division, so 10922.5 is truncated to 10922, about a sixth of the
 		// ushort range.
-		VibrateStrength = 65535 / 6;
+		VibrateStrength = ushort.MaxValue / 6;
 	}
 
 	public static void SetVibrate()

@@ -675,20 +675,20 @@ namespace SM_MasterServer
 		[System.Diagnostics.DebuggerStepThrough]
 		private static void LogGeneral(string message)
 		{
-			Logger.Log("MS", message);
+			Logger.Log(MasterServerCommands.LogLayer, message);
 		}
 
 		[System.Diagnostics.DebuggerStepThrough]
 		[System.Diagnostics.Conditional("LOGGER_DEBUG_ENABLE")]
 		private static void LogConnection(string message)
 		{
-			Logger.Log("MS.Connection", message);
+			Logger.Log(MasterServerCommands.LogLayerConnection, message);
 		}
 
 		[System.Diagnostics.DebuggerStepThrough]
 		private static void LogError(string message)
 		{
-			Logger.LogError("MS", message);
+			Logger.LogError(MasterServerCommands.LogLayer, message);
 		}
 
 		#endregion
