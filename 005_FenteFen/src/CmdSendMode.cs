@@ -1,5 +1,5 @@
 /*
- * Send targets. Client sends log Server and broadcasts log All.
+ * Send targets. A client's send is logged as Server, a send to all clients as All.
  */
 namespace FenteFen
 {
