@@ -75,7 +75,7 @@ namespace MasterServerStandIn
 			m_connection = new SocketNetworkConnection(this);
 			m_connection.Init();
 			m_connection.EventCmdReceived += OnCmdReceived;
-			m_connection.EventPlayerDisconnected += id => m_hosts.RemoveAll(h => h.Key == id);
+			m_connection.EventPlayerDisconnected += Unregister;
 
 			var listenAddress = Server.ListenAddress;
 			Server.ListenAddress = settings.ListenAddress;
@@ -128,7 +128,7 @@ namespace MasterServerStandIn
 		/// <summary>Null when the client is gone: its registration is dropped.</summary>
 		public CmdRegisterHostAnswerDesc.RegisterHostResult? Register(int clientId, HostInfo info)
 		{
-			if (m_hosts.Any(h => h.Key == clientId))
+			if (HostsOf(clientId).Any())
 			{
 				return CmdRegisterHostAnswerDesc.RegisterHostResult.AlredyHost;
 			}
