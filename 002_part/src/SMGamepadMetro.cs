@@ -13,8 +13,8 @@ public static class SMGamepadMetro
 
 	static SMGamepadMetro()
 	{
-		// ushort.MaxValue / 6 is integer division, so 10922.5 is truncated to 10922, about a sixth of the
-		// ushort range.
+		// ushort.MaxValue / 6 is integer division, so 10922.5 is truncated to 10922, about a sixth
+		// of the ushort range.
 		VibrateStrength = ushort.MaxValue / 6;
 	}
 
